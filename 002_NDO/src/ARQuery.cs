@@ -330,14 +330,14 @@ namespace NDO
 			{
 				commandText=DeleteWhereBuild();
 			}
-			else if(AR.ID!=null)
-			{
-				commandText=DeleteSimpleBuild();
-			}
             else if (!Condition.Equals(conditon, null) && !IsNullOrEmpty(conditon.GenerateSqlString()))
             {
                 commandText = DeleteConditionBuild();
             }
+			else if(AR.ID!=null)
+			{
+				commandText=DeleteSimpleBuild();
+			}
             else
             {
                 // "-2" is returned as a marker, not SQL, when nothing identifies the rows to

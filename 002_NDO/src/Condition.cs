@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using System.Collections;
+using NDO.Sql;
 
 namespace NDO {
 

@@ -115,7 +115,7 @@ namespace NDO
             {
                 pValue = Enum.Parse(propertyType, pValue.ToString());
             }
-            else if(pValue.GetType() != p.PropertyType)
+            else if(pValue != null && pValue.GetType() != p.PropertyType)
             {
                 // Conversion is tried only when the runtime type differs. If it fails, the
                 // unconverted value goes on to SetValue.

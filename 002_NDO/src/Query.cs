@@ -4,6 +4,8 @@ namespace NDO{
     using System.Collections;
     using System.Text;
 	using NDO.Provider;
+	using NDO.Common;
+	using NDO.Sql;
 
 	public class Query
 	{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Text;
+using NDO.Sql;
 
 namespace NDO
 {
@@ -139,9 +140,8 @@ namespace NDO
 			}
 			else
 			{
-				foreach(DictionaryEntry __item in query.Joins)
+				foreach(Join __join in query.Joins)
 				{
-					Join __join = __item.Value as Join;
 					if(__join.Table == this.tableName || __join.alias == this.tableName)
 					{
 						try

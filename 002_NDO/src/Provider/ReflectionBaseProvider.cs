@@ -70,10 +70,9 @@ namespace NDO.Provider
 				// Search the application directory file by file.
 				foreach(string file in assemblyfiles)
 				{			
-					// Any path containing ".dll" anywhere counts, not only as its extension, and
-					// each match is loaded with LoadFile even if it turns out to be the wrong
-					// assembly.
-					if (file.ToLower().IndexOf(".dll")!=-1)
+					// Only the ".dll" extension counts (not "App.dll.config"), and each match is
+					// loaded with LoadFile even if it turns out to be the wrong assembly.
+					if (file.ToLower().EndsWith(".dll"))
 					{
 						Assembly asm = Assembly.LoadFile(file);
 						if (SearchProviderType(asm,
