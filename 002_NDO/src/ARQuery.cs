@@ -208,7 +208,7 @@ namespace NDO
 				}
 
 				objVal=AR.dirtyColumnSettings[ col.Name ];
-				parameters.Add(col.Name ,objVal);
+				parameters[col.Name] = objVal;
 					strBuilder.Append( Cons.NewLineTab ).Append( Quote(col.Name) ).Append(" = ").Append(provider.NamedPrefix).Append(col.Name).Append(",");
 			}
 			// Drops the trailing comma; if no column was written this removes the space after SET
@@ -220,8 +220,8 @@ namespace NDO
 		//对象简单更新语句：update set ..where ..(TableName)set ...and (PrimarykeyName=@PrimarykeyName)
 		private string UpdateSimpleBuild()
 		{
-			// The key parameter is added before GetUpdateSql, so if the key column is also dirty
-			// the same name would be added twice.
+			// The key parameter is added before GetUpdateSql; a dirty key column (as after an
+			// insert) sets the same name again with the same value.
 			parameters.Add(Table.key.Columns[0].Name,AR.ID);
 			
 			// The key column name is written unquoted here, unlike the quoted names in the SET
@@ -275,7 +275,7 @@ namespace NDO
 				{
 					continue;
 				}
-				parameters.Add(col.Name ,AR.dirtyColumnSettings[ col.Name ]);
+				parameters[col.Name] = AR.dirtyColumnSettings[ col.Name ];
 
 				strBuilder1.Append( Cons.NewLineTab ).Append( Quote(col.Name) ).Append(",");
 				strBuilder2.Append( Cons.NewLineTab ).Append( provider.NamedPrefix ).Append( col.Name ).Append(",");

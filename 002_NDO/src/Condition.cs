@@ -907,7 +907,8 @@ namespace NDO {
                         break;
                 }
 
-                query.Params.Add(valName, val);
+                // Only a comparison writes a parameter; +, -, AND, OR ... take the value as text.
+                if (sb.Length > 0) query.Params.Add(valName, val);
             } else {
                 switch (op) {
                     case ConditionOp.GreaterThan:

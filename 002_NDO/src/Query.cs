@@ -1200,9 +1200,8 @@ namespace NDO{
 		/// </summary>
 		public DataSet GetDataSet()
 		{
-			// This DataSet path passes the SQL text directly and adds no parameters to the
-			// statement.
-			DataSet returnValue	= stmt.GetDataSet(this.GenerateSelectSql());
+			PrepareSelectSql();
+			DataSet returnValue	= stmt.GetDataSet();
 			Clear();//清除执行过的Columns
 			return returnValue;
 		}
