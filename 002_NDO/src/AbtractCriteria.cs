@@ -258,7 +258,8 @@ namespace NDO
 			{ 
 				string result = this.PrepareColumn() + " " + GetComparisonOperator(op);
 
-				if (query.IsParamQuery)
+				//文本值总是作为参数传入，不拼接到 SQL 中
+				if (query.IsParamQuery || paramValue is string)
 				{
 					string paramName = columnName;
 					if (!query.IsSingleTableQuery)
@@ -272,8 +273,14 @@ namespace NDO
 						paramName += "_OR";
 					}
 
+					//同一列上值不同的条件换一个参数名；再次读取 SqlString 时沿用同名同值的参数
+					object value = this.PrepareValue(paramValue);
+					while (query.Params.Contains(paramName) && !Equals(query.Params[paramName], value))
+					{
+						paramName += "_AND";
+					}
 					result += query.Provider.NamedPrefix + paramName;
-					query.Params.Add(paramName, this.PrepareValue(paramValue));
+					query.Params[paramName] = value;
 				}
 				else
 				{
@@ -292,6 +299,8 @@ namespace NDO
 			copy.op = this.op;
 			copy.paramValue = this.paramValue;
 			copy.query = this.query;
+			copy.isIgnoreCase = this.isIgnoreCase;
+			copy.parentType = this.parentType;
 
 			return copy;
 		}
@@ -326,19 +335,19 @@ namespace NDO
 				object sp = PrepareValue(paramValue);
 				object sp2 = PrepareValue(anotherParamValue);
 
-				if (Query.IsParamQuery)
+				if (Query.IsParamQuery || sp is string || sp2 is string)
 				{
 					if(!query.IsSingleTableQuery)
 					{
 						result += Query.Provider.NamedPrefix + tableName + "_" + columnName + " AND " + Query.Provider.NamedPrefix + tableName+"_Another_"+columnName;
-						query.Params.Add(tableName+"_"+columnName, sp);
-						query.Params.Add(tableName+"_Another_"+columnName, sp2);
+						query.Params[tableName+"_"+columnName] = sp;
+						query.Params[tableName+"_Another_"+columnName] = sp2;
 					}
 					else
 					{
 						result += Query.Provider.NamedPrefix + columnName + " AND " + Query.Provider.NamedPrefix + "_Another_" + columnName;
-						query.Params.Add(columnName, sp);
-						query.Params.Add("_Another_"+columnName, sp2);
+						query.Params[columnName] = sp;
+						query.Params["_Another_"+columnName] = sp2;
 					}
 				}
 				else
@@ -353,7 +362,11 @@ namespace NDO
 
 		public override object Clone()
 		{
-			return new BetweenCriteria(tableName, columnName, paramValue, anotherParamValue);
+			BetweenCriteria copy = new BetweenCriteria(tableName, columnName, paramValue, anotherParamValue);
+			copy.query = this.query;
+			copy.isIgnoreCase = this.isIgnoreCase;
+			copy.parentType = this.parentType;
+			return copy;
 		}
 	}
 }

@@ -124,8 +124,8 @@ namespace NDO {
                 }
 
                 con.sqlString += " BETWEEN ";
-                if (con.query.IsParamQuery) {
-                    //参数化查询
+                if (con.query.IsParamQuery || val1 is string || val2 is string) {
+                    //参数化查询（文本值总是作为参数）
                     if (con.query.IsSingleTableQuery) {
                         //单表查询
                         con.sqlString += con.query.Provider.NamedPrefix + con.name
@@ -168,8 +168,8 @@ namespace NDO {
                 }
                 con.sqlString += " NOT BETWEEN ";
 
-                if (con.query.IsParamQuery) {
-                    //参数化查询
+                if (con.query.IsParamQuery || val1 is string || val2 is string) {
+                    //参数化查询（文本值总是作为参数）
                     if (con.query.IsSingleTableQuery) {
                         //单表查询
                         con.sqlString += con.query.Provider.NamedPrefix + con.name
@@ -206,15 +206,23 @@ namespace NDO {
                 con.sqlString += " IN (";
                 string tmp = "";
                 string val = "";
+                int i = 0;
                 foreach (object o in values) {
                     if (o != null) {
                         val = o.ToString();
                         if (isIgnoreCase)
                             val = val.ToLower();
+                        //参数化查询及文本值：每个值一个参数
+                        if (con.query.IsParamQuery || o is string) {
+                            string valName = (con.query.IsSingleTableQuery ? name : tableName + "_" + name) + "_In" + i++;
+                            con.query.Params[valName] = isIgnoreCase ? val : o;
+                            val = con.query.Provider.NamedPrefix + valName;
+                        }
                         tmp += val + ",";
                     }
                 }
-                tmp = tmp.Remove(tmp.Length - 1, 1);
+                //全部为 null 时 IN (NULL)
+                tmp = tmp.Length > 0 ? tmp.Remove(tmp.Length - 1, 1) : "NULL";
                 con.sqlString += tmp + " ) ";
             }
             con.prevOp = ConditionOp.In;
@@ -233,15 +241,23 @@ namespace NDO {
                 con.sqlString += " NOT IN (";
                 string tmp = "";
                 string val = "";
+                int i = 0;
                 foreach (object o in values) {
                     if (o != null) {
                         val = o.ToString();
                         if (isIgnoreCase)
                             val = val.ToLower();
+                        //参数化查询及文本值：每个值一个参数
+                        if (con.query.IsParamQuery || o is string) {
+                            string valName = (con.query.IsSingleTableQuery ? name : tableName + "_" + name) + "_NotIn" + i++;
+                            con.query.Params[valName] = isIgnoreCase ? val : o;
+                            val = con.query.Provider.NamedPrefix + valName;
+                        }
                         tmp += val + ",";
                     }
                 }
-                tmp = tmp.Remove(tmp.Length - 1, 1);
+                //全部为 null 时 IN (NULL)
+                tmp = tmp.Length > 0 ? tmp.Remove(tmp.Length - 1, 1) : "NULL";
                 con.sqlString += tmp + " ) ";
             }
             con.prevOp = ConditionOp.NotIn;
@@ -871,7 +887,8 @@ namespace NDO {
                 val = val.ToString().ToLower();
             }
 
-            if (query.IsParamQuery) {
+            //文本值总是作为参数
+            if (query.IsParamQuery || val is string) {
                 string valName = name;
                 if (!query.IsSingleTableQuery) {
                     valName = tableName + "_" + name;
@@ -1402,7 +1419,8 @@ namespace NDO {
         /// </summary>
         /// <returns>A new object that is a copy of the current instance.</returns>
         public Condition Clone() {
-            Condition con = new Condition(this.tableName, this.name);
+            Condition con = new Condition(this.name);
+            con.tableName = this.tableName;
             con.alias = this.alias;
             con.isIgnoreCase = this.isIgnoreCase;
             con.prevOp = this.prevOp;

@@ -873,6 +873,10 @@ namespace NDO{
 			// key already present in this query makes Add throw.
 			if(this.select != null)
 			{
+				if(insertColumns != null)
+				{
+					insertSql.Append(" (").Append(insertColumns.SqlString).Append(")");
+				}
 				insertSql.Append(Environment.NewLine)
 				.Append(select.GenerateSelectSql());
 				if(select.parameters.Count > 0)
@@ -1018,9 +1022,7 @@ namespace NDO{
 			}else if(funcs.Count == 0){
 				sql.Append(" * ");
 			}
-			// Unlike the INSERT, UPDATE and DELETE builders, the FROM table name here is not
-			// passed through Quote.
-			sql.Append(Environment.NewLine +"FROM "+ tableName +" ");
+			sql.Append(Environment.NewLine +"FROM "+ Quote(tableName) +" ");
 			if(!IsNullOrEmpty(tableAlias)){
 				sql.Append(tableAlias + " ");
 			}

@@ -66,6 +66,12 @@ namespace NDO.Tests
 			p = new Product();
 			Assert.Equal(new string[] { "Aniseed Syrup", "Chang" }, Names(p._CategoryID.NotIn(1, 3)));
 			p = new Product();
+			Assert.Equal(new string[] { "Chai", "Chang" }, Names(p._ProductName.In("Chai", "Chang")));
+			Query q = p.Query;
+			Condition plain = new Condition("CategoryID");
+			plain.Query = q;
+			Assert.Equal(2, q.Where(plain.In(1, 3)).GetDataTable().Rows.Count);
+			p = new Product();
 			Assert.Equal(new string[] { "Chai", "Chang" }, Names(p._UnitPrice.Between(18, 19)));
 			p = new Product();
 			Assert.Equal(new string[] { "Aniseed Syrup", "Chef Anton" }, Names(p._UnitPrice.NotBetween(18, 19)));

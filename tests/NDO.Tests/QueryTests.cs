@@ -85,6 +85,11 @@ namespace NDO.Tests
 			Assert.Equal(2L, q.Filter("City = @City").AddParam("City", "Berlin").Count());
 			Assert.Equal(5L, q.Count());
 			Assert.Equal(1L, q.Where("City", Op.Like, "Bern%").Count());
+			q.Where("City", "Berlin").GenerateSelectSql();
+			Assert.Equal(2, q.GetDataTable().Rows.Count);
+			q.IsParamQuery = false;
+			Assert.Equal(2, q.Where("City", "Berlin").GetDataTable().Rows.Count);
+			Assert.Equal(1, q.Where(q.NewCondition("City") == "Bern").GetDataTable().Rows.Count);
 
 			Assert.Equal(new string[] { "BONAP", "CHOPS" }, Column(db.CreateQuery("Customers").GetDataTable(1, 2), "CustomerID"));
 			IDataReader reader = db.CreateQuery("Customers").GetReader("CustomerID", 2, 2);
@@ -100,6 +105,7 @@ namespace NDO.Tests
 			Query q = NDOManager.Instance.CreateQuery("Customers");
 			string sql = q.Filter("City = @City AND Phone <> 'City' AND NoColumn = 1").GenerateSelectSql();
 			Assert.Contains("`City` = @City AND `Phone` <> 'City' AND NoColumn = 1", sql);
+			Assert.Contains("FROM `Customers`", sql);
 		}
 
 		[Fact]
@@ -116,6 +122,9 @@ namespace NDO.Tests
 			Query source = db.CreateQuery("Products").Select("CategoryID", "ProductName");
 			Assert.Equal(1, db.CreateQuery("Region").Select(source).Insert());
 			Assert.Equal("Chai", db.CreateStatement("SELECT RegionDescription FROM Region WHERE RegionID = 1").GetScalar());
+			source = db.CreateQuery("Products").Select("ProductName", "UnitsInStock");
+			Assert.Equal(1, db.CreateQuery("Region").Columns("RegionDescription", "RegionID").Select(source).Insert());
+			Assert.Equal("Chai", db.CreateStatement("SELECT RegionDescription FROM Region WHERE RegionID = 39").GetScalar());
 			Assert.Equal(4, db.CreateQuery("Customers").DeleteAll());
 		}
 	}
