@@ -1253,6 +1253,14 @@ namespace NDO{
 
                 stmt.CommandText = sql.ToString();
             }
+            else if (!Condition.Equals(conditon, null) && !IsNullOrEmpty(conditon.GenerateSqlString()))
+            {
+                sql.Append(Environment.NewLine)
+                   .Append("WHERE")
+                   .Append(Cons.NewLineTab)
+                   .Append(conditon);
+                stmt.CommandText = sql.ToString();
+            }
             else
             {
                 stmt.CommandText = sql.ToString();

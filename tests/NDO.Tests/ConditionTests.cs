@@ -107,6 +107,7 @@ namespace NDO.Tests
 
 			Query q = db.CreateQuery("Products");
 			Assert.Equal(2, q.Where(q.NewCondition("CategoryID") == 2).GetDataTable().Rows.Count);
+			Assert.Equal(2L, q.Where(q.NewCondition("CategoryID") == 2).Count());
 		}
 	}
 }
