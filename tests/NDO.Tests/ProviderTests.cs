@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using NDO;
 using NDO.Provider;
 using Xunit;
@@ -8,6 +9,11 @@ namespace NDO.Tests
 {
 	public class ProviderTests
 	{
+		private class NoSuchDriverProvider : ReflectionBaseProvider
+		{
+			public NoSuchDriverProvider() : base("NoSuch.Driver", "C", "P", "M", "A") { }
+		}
+
 		[Fact]
 		public void TableSchemaIsReadFromTheDatabase()
 		{
@@ -26,6 +32,10 @@ namespace NDO.Tests
 			Assert.Equal(DbType.Int16, products.Columns["UnitsInStock"].DbType);
 			Assert.Throws<NotSupportedException>(() => provider.GetDbSchema());
 			Assert.Throws<NotSupportedException>(() => provider.GetTableList());
+			Assert.Contains("elsewhere", DBProvider.GetInstance("MySqlDBProvider", "Server=127.0.0.1;Database=elsewhere").CreateConnection().ConnectionString);
+			string native = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "native.dll");
+			File.WriteAllText(native, "not an assembly");
+			try { Assert.Throws<NullReferenceException>(() => new NoSuchDriverProvider()); } finally { File.Delete(native); }
 		}
 
 		[Fact]
@@ -55,11 +65,15 @@ namespace NDO.Tests
 				sql.GenerateSqlForPageBySql("SELECT * FROM T", 0, 10, "Id", "ASC"));
 			Assert.Contains("SELECT TOP 10 *  FROM ( SELECT * FROM T ) AS TMP WHERE TMP.[Id] > (SELECT MAX(TMP3.[Id]) FROM ( SELECT TOP 20 TMP2.[Id]",
 				sql.GenerateSqlForPageBySql("SELECT * FROM T", 2, 10, "Id", "ASC"));
+			Assert.Contains("WHERE TMP.[Id] < (SELECT MIN(TMP3.[Id])", sql.GenerateSqlForPageBySql("SELECT * FROM T", 2, 10, "Id", "DESC"));
+			Assert.Contains("WHERE [Id] < (SELECT MIN([Id])", sql.GenerateSqlForPageByTableName("Orders", 1, 5, "Id", "desc"));
 			Assert.Equal("SELECT TOP 5 * FROM [Orders] ORDER BY [Id] DESC", sql.GenerateSqlForPageByTableName("Orders", 0, 5, "Id", "desc"));
 			Assert.Throws<ArgumentException>(() => sql.GenerateSqlForPageByTableName("Orders", 0, 5, "Id", "1; DROP"));
 			Assert.Equal(DbType.Int32, sql.GetDbType("int"));
 			Assert.Equal(DbType.String, sql.GetDbType("nvarchar"));
 			Assert.Equal("Bit", sql.CSToDbType("bool"));
+			Assert.Equal("WChar", new OledbProvider().CSToDbType("nchar"));
+			Assert.Equal("Boolean", new OledbProvider().CSToDbType("bit"));
 
 			IStatement stmt = NDOManager.GetInstance(sql).CreateStatement("UPDATE T SET Id = @Id, Name = @Name");
 			TableSchema.ColumnSchema id = new TableSchema.ColumnSchema();
@@ -74,6 +88,9 @@ namespace NDO.Tests
 			Assert.Equal(DbType.Int32, idParam.DbType);
 			Assert.Equal(4, idParam.Size);
 			Assert.Equal(50, ((NDOParameter)stmt.Parameters["Name"]).Size);
+			name.Name = "Code";
+			name.ColumnType = "varchar";
+			Assert.Equal(100, ((NDOParameter)stmt.MakeInParam(name, "y").Parameters["Code"]).Size);
 			Assert.Equal(4, ((IDbDataParameter)sql.CreateParameter(idParam)).Size);
 		}
 

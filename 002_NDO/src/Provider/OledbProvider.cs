@@ -214,12 +214,9 @@ namespace NDO.Provider
 				case "nvarchar":
 					return "LongVarChar";
 				case "char":
-					// "NChar" and "Bit" are returned by name although no OleDbType member has
-					// those names, so a caller parsing the result as an OleDbType gets no match
-					// for them.
 					return "Char";
 				case "nchar":
-					return "NChar";
+					return "WChar";
 				case "text":
 					return "LongVarChar";
 				case "ntext":
@@ -243,7 +240,7 @@ namespace NDO.Provider
 				case "bool":
 					return "Boolean";
 				case "bit":
-					return "Bit";
+					return "Boolean";
 				case "binary":
 					return "Binary";
 				default:

@@ -188,7 +188,7 @@ namespace NDO.Provider
 
 		/// <summary>
 		/// Maps an Oracle column type to an OracleType member name; unknown names become "VarChar".
-		/// "int" shares "Number", and "bit" is mapped to "Clob" together with "clob".
+		/// "int" and "bit" share "Number".
 		/// </summary>
 		public override string CSToDbType(string cstype)
 		{
@@ -204,7 +204,7 @@ namespace NDO.Provider
 					return "NChar";
 				case "long":
 					return "LongVarChar";				
-				case "number": case "int":
+				case "number": case "int": case "bit":
 					return "Number";						
 				case "date":
 					return "DateTime";				
@@ -216,7 +216,7 @@ namespace NDO.Provider
 					return "LongRaw";						
 				case "blob":
 					return "Blob";						
-				case "clob": case "bit":
+				case "clob":
 					return "Clob";						
 				case "nclob":
 					return "NClob";						

@@ -17,14 +17,13 @@ namespace NDO.Provider
 
 		
 		/// <summary>
-		/// These prototypes are static, so every subclass shares them: whichever provider is
-		/// created first fixes the types and, for the connection, the connection string that all
-		/// later clones copy.
+		/// Each provider keeps its own prototypes, made from its own types and, for the
+		/// connection, its own connection string, which later clones copy.
 		/// </summary>
-		private static IDbConnection conn=null;
-		private static IDbCommand cmd=null;
-		private static IDbDataAdapter adp=null;
-		private static IDataParameter param=null;
+		private IDbConnection conn=null;
+		private IDbCommand cmd=null;
+		private IDbDataAdapter adp=null;
+		private IDataParameter param=null;
 
 		/// <summary>
 		/// The Production class need invoke.
@@ -71,10 +70,19 @@ namespace NDO.Provider
 				foreach(string file in assemblyfiles)
 				{			
 					// Only the ".dll" extension counts (not "App.dll.config"), and each match is
-					// loaded with LoadFile even if it turns out to be the wrong assembly.
+					// loaded with LoadFile even if it turns out to be the wrong assembly; a native
+					// ".dll", which is no assembly, is skipped.
 					if (file.ToLower().EndsWith(".dll"))
 					{
-						Assembly asm = Assembly.LoadFile(file);
+						Assembly asm;
+						try
+						{
+							asm = Assembly.LoadFile(file);
+						}
+						catch (BadImageFormatException)
+						{
+							continue;
+						}
 						if (SearchProviderType(asm,
 												providerAssemblyName,
 												connectionTypeName,
@@ -139,7 +147,7 @@ namespace NDO.Provider
 			if (conn==null)
 			{
 				// The instance is made once and later calls hand out clones, so ConnectionString
-				// is read only on the first call per process.
+				// is read only on the first call per provider.
 				conn=Activator.CreateInstance(this.ConnectionType) as IDbConnection;
 				conn.ConnectionString=this.ConnectionString;
 			}

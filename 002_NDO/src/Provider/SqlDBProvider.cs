@@ -24,10 +24,9 @@ namespace NDO.Provider
         private const string SqlForAllTables = "select a.Table_Schema as Owner,a.TABLE_NAME AS [Name], (select b.CONSTRAINT_NAME from INFORMATION_SCHEMA.TABLE_CONSTRAINTS b where b.CONSTRAINT_TYPE ='PRIMARY KEY' and a.Table_Name = b.Table_Name) as PrimaryName from INFORMATION_SCHEMA.TABLES a where a.table_name !='dtproperties' and a.table_type='BASE TABLE'";
         private const string SqlForAllViews = "select Table_Schema as Owner, TABLE_NAME AS [Name] from INFORMATION_SCHEMA.TABLES where table_name not in('syssegments','sysconstraints') and table_type='VIEW'";
         /// <summary>
-        /// Rows come from INFORMATION_SCHEMA.PARAMETERS joined to ROUTINES, so only procedures with
-        /// at least one parameter are listed.
+        /// One row per procedure from INFORMATION_SCHEMA.ROUTINES, with or without parameters.
         /// </summary>
-        private const string SqlForAllProcedures = "select a.SPECIFIC_SCHEMA as Owner,a.SPECIFIC_NAME as SpName from INFORMATION_SCHEMA.PARAMETERS a inner join INFORMATION_SCHEMA.ROUTINES b on a.SPECIFIC_NAME =b.SPECIFIC_NAME where a.SPECIFIC_NAME not like 'dt_%' and b.ROUTINE_TYPE ='PROCEDURE' order by a.SPECIFIC_NAME";
+        private const string SqlForAllProcedures = "select b.SPECIFIC_SCHEMA as Owner,b.SPECIFIC_NAME as SpName from INFORMATION_SCHEMA.ROUTINES b where b.SPECIFIC_NAME not like 'dt_%' and b.ROUTINE_TYPE ='PROCEDURE' order by b.SPECIFIC_NAME";
         private const string SqlForPKs = "SELECT a.TABLE_NAME,b.COLUMN_NAME,a.CONSTRAINT_TYPE FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS a INNER JOIN INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE b ON a.CONSTRAINT_NAME = b.CONSTRAINT_NAME";
         private const string SqlForFKs = "SELECT FK_TABLE_NAME = a.TABLE_NAME,FK_COLUMN_NAME = b.COLUMN_NAME,PK_TABLE_NAME = (SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE CONSTRAINT_NAME = C.UNIQUE_CONSTRAINT_NAME) FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS a INNER JOIN INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE b ON a.CONSTRAINT_NAME = b.CONSTRAINT_NAME inner join INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS c on a.CONSTRAINT_NAME = c.CONSTRAINT_NAME and a.CONSTRAINT_TYPE = 'FOREIGN KEY'";
         /// <summary>
@@ -175,6 +174,9 @@ namespace NDO.Provider
                     stmt.MakeParam(new NDOParameter(col.Name, value, DbType.AnsiStringFixedLength));
                     break;
                 case "varchar":
+                    // syscolumns.length counts bytes, which for varchar are also characters.
+                    stmt.MakeParam(new NDOParameter(col.Name, value, DbType.String, col.Length, ParameterDirection.Input));
+                    break;
                 case "nvarchar":
                 case "nchar":
                     // syscolumns.length counts bytes. For nvarchar(50) the length is 100, which
@@ -340,7 +342,7 @@ namespace NDO.Provider
                 case "float":
                     return DbType.Decimal;
                 case "image":
-                    return DbType.Byte;
+                    return DbType.Binary;
                 case "int":
                     return DbType.Int32;
                 case "money":
@@ -368,13 +370,13 @@ namespace NDO.Provider
                 case "text":
                     return DbType.String;
                 case "timestamp":
-                    return DbType.Time;
+                    return DbType.Binary;
                 case "tinyint":
                     return DbType.Int16;
                 case "uniqueidentifier":
                     return DbType.Guid;
                 case "varbinary":
-                    return DbType.Byte;
+                    return DbType.Binary;
                 case "varchar":
                     return DbType.String;
                 default:
@@ -454,9 +456,10 @@ namespace NDO.Provider
         public override DbSchema GetDbSchema()
         {
             DbSchema db = new DbSchema(connectionString);
+            INDOManager mgr = null;
             try
             {
-                INDOManager mgr = NDOManager.GetInstance(this);
+                mgr = NDOManager.GetInstance(this);
                 // Keeps the connection open across the many schema queries that follow, instead of
                 // reopening it for each statement.
                 mgr.AutoClose = false;
@@ -472,11 +475,17 @@ namespace NDO.Provider
                 log.Info("------------加载存储过程-------------");
                 db.Procedures = GetSPs(mgr, db);
                 log.Info("------------加载数据库Schema完成-----");
-                mgr.Close();
             }
             catch (System.Exception ex)
             {
                 log.Error(ex.Message, ex);
+            }
+            finally
+            {
+                if (mgr != null)
+                {
+                    mgr.Close();
+                }
             }
             return db;
         }
@@ -817,11 +826,10 @@ namespace NDO.Provider
                     tbl.Columns.Add(col);
                     strColumn.Append(Quote(col.Name)).Append(",").Append(Environment.NewLine).Append(Tab);
                 }
-                // Each column appended a comma, Environment.NewLine and a tab, which is four
-                // characters with the two-character Windows newline. For example,
-                // "[Id],\r\n\t[Name],\r\n\t" becomes "[Id],\r\n\t[Name]". With no columns the
-                // builder is empty, Remove throws, and the catch below logs it.
-                strColumn.Remove(strColumn.Length - 4, 4);
+                // Each column appended a comma, Environment.NewLine and a tab, which are cut from
+                // the end. For example, "[Id],\r\n\t[Name],\r\n\t" becomes "[Id],\r\n\t[Name]".
+                // With no columns the builder is empty, Remove throws, and the catch below logs it.
+                strColumn.Remove(strColumn.Length - 2 - Environment.NewLine.Length, 2 + Environment.NewLine.Length);
                 tbl.strColumns = strColumn.ToString();
 
                 // Runs after the column loop because each key row looks up its column by name in
@@ -861,20 +869,27 @@ namespace NDO.Provider
         {
             ProcedureSchema sp = new ProcedureSchema();
             sp.Name=spName;
+            IDbCommand cmd = null;
             try
             {
-                IDbCommand cmd = CreateConnection().CreateCommand();//新建命令连接，获取存储过程参数
+                cmd = CreateConnection().CreateCommand();//新建命令连接，获取存储过程参数
                 cmd.CommandText = sp.Name;
                 cmd.CommandType = CommandType.StoredProcedure;
                 // DeriveParameters needs the connection open, so Open comes first.
                 cmd.Connection.Open();
                 DeriveParameters(cmd);
                 LoadParameters(cmd, sp);
-                cmd.Connection.Close();
             }
             catch (System.Exception ex)
             {
                 log.Error(ex.Message, ex);
+            }
+            finally
+            {
+                if (cmd != null)
+                {
+                    cmd.Connection.Close();
+                }
             }
             return sp;
         }
@@ -947,11 +962,11 @@ namespace NDO.Provider
 
         public override string GetForeignKeyTableName(string fkColumnName)
         {
-           // Returns the first table whose primary key has a column with this name. No ORDER BY
-           // decides between several such tables.
+           // Returns the first table whose primary key has a column with this name, or null when
+           // there is none. No ORDER BY decides between several such tables.
            object tbName = NDOManager.GetInstance(this).CreateStatement(GET_TABLE_SQL).MakeInParam("columnName",fkColumnName).GetScalar();
           
-            return tbName.ToString();
+            return tbName == null ? null : tbName.ToString();
         }
 
         /// <summary>
@@ -1006,12 +1021,13 @@ namespace NDO.Provider
             else
             {
                 // Keyset paging with a zero-based page index. The inner query takes the first
-                // page*size keys and the outer one returns the next pageSize rows above their
-                // maximum. For page 2 of size 10, rows are taken after the largest of the first 20
+                // page*size keys in the sort order and the outer one returns the next pageSize rows
+                // beyond them: above their maximum, or below their minimum when descending. For
+                // page 2 of size 10 ascending, rows are taken after the largest of the first 20
                 // keys. The key column must be unique and sortable.
                 int topCnt = currentPageIndex * pageSize;
-                string strFormart = "SELECT TOP {0} *  FROM {1} WHERE {2} > (SELECT MAX({2}) FROM ( SELECT TOP {3} {2} FROM {1} ORDER BY {2} {4}) AS TMP) ORDER BY {2} {4}";
-                return string.Format(strFormart, pageSize.ToString(), tableName, primaryKeyName, topCnt.ToString(), orderBy);
+                string strFormart = "SELECT TOP {0} *  FROM {1} WHERE {2} {5} (SELECT {6}({2}) FROM ( SELECT TOP {3} {2} FROM {1} ORDER BY {2} {4}) AS TMP) ORDER BY {2} {4}";
+                return string.Format(strFormart, pageSize.ToString(), tableName, primaryKeyName, topCnt.ToString(), orderBy, orderBy == "DESC" ? "<" : ">", orderBy == "DESC" ? "MIN" : "MAX");
             }
         }
 
@@ -1030,8 +1046,8 @@ namespace NDO.Provider
                 // The caller's SQL is inserted twice, once as TMP and once as TMP2, so it runs
                 // twice. It must be valid as a derived table, and primaryKeyName must name one of
                 // its result columns.
-                string strFormart = "SELECT TOP {0} *  FROM ( {1} ) AS TMP WHERE TMP.{2} > (SELECT MAX(TMP3.{2}) FROM ( SELECT TOP {3} TMP2.{2} FROM ( {1} ) AS TMP2 ORDER BY TMP2.{2} {4}) AS TMP3) ORDER BY TMP.{2} {4}";
-                return string.Format(strFormart, pageSize.ToString(), sql, primaryKeyName, topCnt.ToString(), orderBy);
+                string strFormart = "SELECT TOP {0} *  FROM ( {1} ) AS TMP WHERE TMP.{2} {5} (SELECT {6}(TMP3.{2}) FROM ( SELECT TOP {3} TMP2.{2} FROM ( {1} ) AS TMP2 ORDER BY TMP2.{2} {4}) AS TMP3) ORDER BY TMP.{2} {4}";
+                return string.Format(strFormart, pageSize.ToString(), sql, primaryKeyName, topCnt.ToString(), orderBy, orderBy == "DESC" ? "<" : ">", orderBy == "DESC" ? "MIN" : "MAX");
             }
 
 
