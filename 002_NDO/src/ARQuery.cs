@@ -191,15 +191,9 @@ namespace NDO
 				TableSchema.ColumnSchema col = Table.Columns[i];
 				if(!AR.dirtyColumnSettings.Contains( col.Name ))
 				{
-					// A column not set on the record fails only when it is non-nullable, has no
-					// default, and is neither key nor identity; otherwise it is left out of the
-					// SET list.
-					if(!col.IsNullable && col.DefualtValue==null && !col.IsPK && !col.IsIndentity)
-					{
-						throw new ColumnValueNullException(col.Name + " 不允许为空!" );
-					}
-					else
-						continue;
+					// A column not set on the record is left out of the SET list, so the row keeps
+					// its stored value.
+					continue;
 				}
 				else if (col.IsIndentity)
 				{
@@ -262,8 +256,8 @@ namespace NDO
 
 				if(!AR.dirtyColumnSettings.Contains(col.Name))
 				{
-					// Same not-null rule as update, except that a non-identity key column must
-					// also be supplied, since insert has no existing row to keep it.
+					// A non-nullable column without a default must be supplied, the key included
+					// unless it is an identity, since insert has no existing row to keep it.
 					if(!col.IsNullable && col.DefualtValue==null && !col.IsIndentity)
 					{
 						throw new ColumnValueNullException(col.Name + " 不允许为空!" );

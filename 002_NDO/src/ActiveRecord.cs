@@ -516,14 +516,15 @@ namespace NDO
                 for (int i = 0; i < dr.FieldCount; i++)
                 {
                     //check the column,and hard coded null check on native data
-                    if (!dr.IsDBNull(i))
+                    // A reader column the schema does not have is skipped, so the others still load.
+                    if (!dr.IsDBNull(i) && table.Columns[dr.GetName(i)] != null)
                     {
                         this.SetValue(dr.GetName(i), dr[i]);
                     }
                         
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
 
             //Clear out any changes.
             this.dirtyColumnSettings.Clear();
@@ -531,8 +532,9 @@ namespace NDO
             //Mark the class as loaded
             this.IsLoaded = true;
 
-            //It's not dirty if it's loaded from the DB.
+            //It's neither dirty nor new if it's loaded from the DB.
             this.isDirty = false;
+            this.MarkOld();
         }
 		
 		/// <summary>
@@ -576,8 +578,9 @@ namespace NDO
             //Mark the class as loaded.
             this.IsLoaded = true;
 
-            //It's not dirty if it's loaded.
+            //It's neither dirty nor new if it's loaded.
             this.isDirty = false;
+            this.MarkOld();
         }
 
         public System.Data.DataTable GetDataTable()
@@ -603,14 +606,17 @@ namespace NDO
         /// <returns>返回此类对象列表</returns>
         public IList Find(int currentPageIndex, int pageSize)
 		{
-			// Each row becomes its own record of the same runtime type. The type therefore needs a
-			// public parameterless constructor.
+			// Each row becomes its own record of the same runtime type, table, schema and manager as
+			// this one.
 			return PopulateList(query.GetDataTable(currentPageIndex, pageSize));
 		}
 		
 		public IList Find()
 		{
-			return PopulateList(this.GetReader());
+			using (IDataReader dr = this.GetReader())
+			{
+				return PopulateList(dr);
+			}
 		}
 		
 		/// <summary>
@@ -623,15 +629,18 @@ namespace NDO
 			{
 				while (dr.Read())
 				{
-					// New instances are created through the parameterless constructor, so each one
-					// loads the schema for its own type name.
-					ActiveRecord ar=Activator.CreateInstance(this.GetType()) as ActiveRecord;
+					// Each row is a copy of this record with its own values and query, so it keeps this
+					// record's table, schema and manager.
+					ActiveRecord ar=(ActiveRecord)this.MemberwiseClone();
+					ar.settings=null;
+					ar.dirtyColumnSettings=new Hashtable();
+					ar.Init(tableName, Db);
 					ar.Load(dr);
 					rList.Add(ar);
 				}
 			}
 			catch
-			{	}
+			{	throw;	}
 			return rList;
 		}
 		
@@ -649,13 +658,16 @@ namespace NDO
 			{
 				foreach (DataRow dr in tb.Rows)
 				{
-					ActiveRecord ar=Activator.CreateInstance(this.GetType()) as ActiveRecord;
+					ActiveRecord ar=(ActiveRecord)this.MemberwiseClone();
+					ar.settings=null;
+					ar.dirtyColumnSettings=new Hashtable();
+					ar.Init(tableName, Db);
 					ar.Load(dr);
 					rList.Add(ar);
 				}
 			}
 			catch
-			{	}
+			{	throw;	}
 			return rList;
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Data;
 using NDO;
 using NDOTest;
 using Xunit;
@@ -30,13 +31,25 @@ namespace NDO.Tests
 			Assert.False(c.IsNew);
 			Assert.Equal("Mannheim", c.City);
 			Assert.Contains("City: Mannheim", c.Inspect(false));
+			IDataReader reader = db.CreateStatement("SELECT 'x' AS Extra, City FROM Customers WHERE CustomerID = 'BONAP'").GetReader();
+			reader.Read();
+			Customer extra = new Customer();
+			extra.Load(reader);
+			reader.Close();
+			Assert.Equal("Berlin", extra.City);
+			Assert.Equal(3, c.Find().Count);
+			Assert.Equal(3L, c.Count());
 
 			Customer finder = new Customer();
 			finder.Query.Where(finder._City == "Berlin");
 			Assert.Equal(2, finder.Find().Count);
 			Assert.Equal(3L, new Customer().Count());
+			Assert.Equal(3, db.CreateActiveRecord("Customers").Find().Count);
+			Assert.Throws<ArgumentException>(() => finder.PopulateList(db.CreateQuery("Customers").Select("CustomerID").GetDataTable()));
 			IList page = new Customer().Find(1, 2);
 			Assert.Equal("BONAP", ((Customer)Assert.Single(page)).CustomerID);
+			((Customer)page[0]).City = "Paris";
+			Assert.Equal(1, ((Customer)page[0]).Save());
 
 			Customer found = (Customer)ActiveRecord.FindById(typeof(Customer), "ALFKI");
 			Assert.Equal("Alfreds", found.CompanyName);
@@ -74,7 +87,7 @@ namespace NDO.Tests
 			Customer changed = new Customer();
 			changed.LoadByKey("ALFKI");
 			changed.City = "Bonn";
-			Assert.Throws<ColumnValueNullException>(() => changed.Save());
+			Assert.Equal(1, changed.Save());
 
 			Product p = new Product();
 			p.ProductName = "Chai";
