@@ -383,7 +383,7 @@ namespace NDO
 				// Dispose使用的资源。
 				if((this.tran != null) && (this.conn.State != ConnectionState.Closed))
 				{
-					this.Commit();
+					this.RollBack();
 				}
 				else
 				{

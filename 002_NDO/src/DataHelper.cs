@@ -214,32 +214,37 @@ namespace NDO
             // When isManageRead is true, this method reads the row itself, and an empty reader
             // returns null. When it is false, the caller must already have positioned the reader,
             // and the row is loaded as it stands.
-            if( isManageRead )
+            try
             {
-                flag = false;
-                if( reader.Read() )
+                if( isManageRead )
+                {
+                    flag = false;
+                    if( reader.Read() )
+                    {
+                        flag = true;
+                    }
+                }
+                else
                 {
                     flag = true;
                 }
-            }
-            else
-            {
-                flag = true;
-            }
 
-            if( flag )
-            {
-                LoadObjectHelper( reader, aObj );
+                if( flag )
+                {
+                    LoadObjectHelper( reader, aObj );
+                }
+                else
+                {
+                    aObj = null;
+                }
             }
-            else
+            finally
             {
-                aObj = null;
-            }
-    
-            // The reader is closed even when null is returned.
-            if( isAutoClose )
-            {
-                CloseReader( ref reader ); 
+                // The reader is closed even when null is returned, or when loading fails.
+                if( isAutoClose )
+                {
+                    CloseReader( ref reader ); 
+                }
             }
 
             return aObj;
@@ -285,10 +290,15 @@ namespace NDO
             // row that should be loaded.
             object obj = Activator.CreateInstance( objType, true );
 
-			LoadObjectHelper( reader, obj );
-
-            if( closeReader )
-                CloseReader( ref reader ); 
+            try
+            {
+                LoadObjectHelper( reader, obj );
+            }
+            finally
+            {
+                if( closeReader )
+                    CloseReader( ref reader ); 
+            }
     
             return obj;
         }
@@ -438,29 +448,34 @@ namespace NDO
             if( reader == null )
                 return;
                 
-            ReflectionInfo objInfo = ReflectionInfo.GetInstance( objType );
-            PropertyInfo[] objProperties = objInfo.SetterProperties;
-
-            // Returning here happens before any Read or close. If there are no settable
-            // properties, the reader stays open even when closeReader is true.
-            if (objProperties == null || objProperties.Length < 1)
-                return;
-
-            // Column positions are worked out once and reused for every row of the result set.
-            int[] arrOrdinals = GetOrdinals( objProperties, reader );
-            if (arrOrdinals == null || arrOrdinals.Length < 1)
-                return;
-
-            // Objects are appended, so items already in the list are kept.
-            while( reader.Read() )
+            try
             {
-                object o = Activator.CreateInstance( objType, true );
-                DoLoadObject( o, reader, objProperties, arrOrdinals );
-				list.Add( o );
-            }
+                ReflectionInfo objInfo = ReflectionInfo.GetInstance( objType );
+                PropertyInfo[] objProperties = objInfo.SetterProperties;
 
-            if( closeReader )
-                CloseReader( ref reader );
+                // Returning here happens before any Read. If there are no settable properties,
+                // the finally below still closes the reader when closeReader is true.
+                if (objProperties == null || objProperties.Length < 1)
+                    return;
+
+                // Column positions are worked out once and reused for every row of the result set.
+                int[] arrOrdinals = GetOrdinals( objProperties, reader );
+                if (arrOrdinals == null || arrOrdinals.Length < 1)
+                    return;
+
+                // Objects are appended, so items already in the list are kept.
+                while( reader.Read() )
+                {
+                    object o = Activator.CreateInstance( objType, true );
+                    DoLoadObject( o, reader, objProperties, arrOrdinals );
+					list.Add( o );
+                }
+            }
+            finally
+            {
+                if( closeReader )
+                    CloseReader( ref reader );
+            }
         }
         #region 将IDataReader转换为对象集合，引用传递
         /// <summary>
@@ -491,39 +506,44 @@ namespace NDO
             if( reader == null )
                 return;
                 
-            ReflectionInfo objInfo = ReflectionInfo.GetInstance( objType );
-            PropertyInfo[] objProperties = objInfo.SetterProperties;
-
-            if (objProperties == null || objProperties.Length < 1)
-                return;
-
-            int[] arrOrdinals = GetOrdinals( objProperties, reader );
-            if (arrOrdinals == null || arrOrdinals.Length < 1)
-                return;
-
-            // idx is the zero-based index of the row just read. With startRecord 10 and length 5,
-            // beyond is 15, and rows 10 to 14 are kept. Rows 0 to 9 are still read and then
-            // skipped, and row 15 is read before the loop stops. A length of 0 or less adds
-            // nothing.
-            int idx = -1;
-            int beyond = startRecord + length;
-
-            while( reader.Read() )
+            try
             {
-                idx++;
+                ReflectionInfo objInfo = ReflectionInfo.GetInstance( objType );
+                PropertyInfo[] objProperties = objInfo.SetterProperties;
 
-                if( idx < startRecord ) 
-                    continue;
-                if( idx >= beyond ) 
-                    break;
+                if (objProperties == null || objProperties.Length < 1)
+                    return;
 
-                object o = Activator.CreateInstance( objType, true );
-                DoLoadObject( o, reader, objProperties, arrOrdinals );
-                list.Add( o );
+                int[] arrOrdinals = GetOrdinals( objProperties, reader );
+                if (arrOrdinals == null || arrOrdinals.Length < 1)
+                    return;
+
+                // idx is the zero-based index of the row just read. With startRecord 10 and
+                // length 5, beyond is 15, and rows 10 to 14 are kept. Rows 0 to 9 are still read
+                // and then skipped, and row 15 is read before the loop stops. A length of 0 or
+                // less adds nothing.
+                int idx = -1;
+                int beyond = startRecord + length;
+
+                while( reader.Read() )
+                {
+                    idx++;
+
+                    if( idx < startRecord ) 
+                        continue;
+                    if( idx >= beyond ) 
+                        break;
+
+                    object o = Activator.CreateInstance( objType, true );
+                    DoLoadObject( o, reader, objProperties, arrOrdinals );
+                    list.Add( o );
+                }
             }
-
-            if( closeReader )
-                CloseReader( ref reader );
+            finally
+            {
+                if( closeReader )
+                    CloseReader( ref reader );
+            }
         }
         #endregion
         #endregion
@@ -549,10 +569,15 @@ namespace NDO
 
 
             // This does not call Read(), so the reader must already sit on the row to load.
-            LoadObjectHelper( reader, obj );
-
-            if( closeReader )
-                CloseReader( ref reader );
+            try
+            {
+                LoadObjectHelper( reader, obj );
+            }
+            finally
+            {
+                if( closeReader )
+                    CloseReader( ref reader );
+            }
 		}
 
 		/// <summary>
@@ -640,8 +665,8 @@ namespace NDO
                     // 判断是否实现了ICloneable接口,如果实现了，直接克隆返回
                     Type tp = p.PropertyType.GetInterface("ICloneable", true);
                     // Property values that implement ICloneable are replaced by their Clone(). All
-                    // others are shared with the source by reference. How deep each clone goes
-                    // depends on that type's Clone.
+                    // others are shared with the source by reference, except lists and dictionaries,
+                    // which get a copy below. How deep each clone goes depends on that type's Clone.
                     if ( tp != null ) 
                     {
                         // 调用ICloneable成员克隆返回
@@ -674,13 +699,22 @@ namespace NDO
                         {
                             // 获取IList的引用
                             IList TargetList = (IList) p.GetValue(objNew, null);
+                            // A list that was not cloned above is still the source's own list, so
+                            // the clone gets a new list of the same type holding the same items.
+                            if ( TargetList == enu )
+                            {
+                                TargetList = (IList) Activator.CreateInstance( enu.GetType() );
+                                foreach( object obj in enu )
+                                    TargetList.Add( obj );
+                                p.SetValue( objNew, TargetList, null );
+                            }
                             
                             // 循环目标集合，取出值对象
                             foreach( object obj in enu )
                             {
-                                Type o = obj.GetType();
+                                Type o = obj == null ? null : obj.GetType();
                                 
-                                tp = o.GetInterface("ICloneable", true);
+                                tp = o == null ? null : o.GetInterface("ICloneable", true);
                                 if ( tp != null ) 
                                 {
                                     // 判断是也实现了ICloneable接口，如果实现了，直接克隆返回
@@ -696,15 +730,24 @@ namespace NDO
                         {
                             // 获取IDoctionary的引用
                             IDictionary TargetList = (IDictionary) p.GetValue(objNew, null);
+                            // A dictionary that was not cloned above is still the source's own one,
+                            // so the clone gets a new dictionary of the same type with its entries.
+                            if ( TargetList == enu )
+                            {
+                                TargetList = (IDictionary) Activator.CreateInstance( enu.GetType() );
+                                foreach( DictionaryEntry de in (IDictionary) enu )
+                                    TargetList.Add( de.Key, de.Value );
+                                p.SetValue( objNew, TargetList, null );
+                            }
                             // 循环目标集合，取出值对象
                             result = 0;
                             // Dictionary entries whose values are ICloneable are replaced by key,
                             // and the other entries are left as set above.
-                            foreach( DictionaryEntry de in enu )
+                            foreach( DictionaryEntry de in (IDictionary) enu )
                             {
                                 DictionaryEntry sde = de;
                                 
-                                tp = sde.Value.GetType().GetInterface("ICloneable", true);
+                                tp = sde.Value == null ? null : sde.Value.GetType().GetInterface("ICloneable", true);
                                 if ( tp != null ) 
                                 {
                                     // 判断是也实现了ICloneable接口，如果实现了，直接克隆返回

@@ -42,6 +42,7 @@ namespace NDO.Tests
 			db.CreateStatement("SELECT 1").GetScalar();
 			Assert.False(db.IsOpen());
 			db.AutoClose = false;
+			Assert.Single(db.CreateStatement("SELECT 1").ForList(typeof(CustomerRow)));
 			IDataReader reader = db.CreateStatement("SELECT 1").GetReader();
 			db.CloseReader(ref reader);
 			Assert.Null(reader);
@@ -66,6 +67,9 @@ namespace NDO.Tests
 			Assert.Equal(0L, Db.Count(check, "SELECT COUNT(*) FROM Customers"));
 			db.Commit();
 			Assert.False(db.IsOpen());
+			Assert.Equal(1L, Db.Count(check, "SELECT COUNT(*) FROM Customers"));
+
+			Assert.ThrowsAny<Exception>(() => { using (db) { db.BeginTransaction(); Db.Customer(db, "TX003", "Failed", "Oslo"); Db.Customer(db, "TX002", "Twice", "Oslo"); } });
 			Assert.Equal(1L, Db.Count(check, "SELECT COUNT(*) FROM Customers"));
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Xml;
 using NDO;
@@ -21,6 +22,12 @@ namespace NDO.Tests
 		public decimal UnitPrice { get; set; }
 		public short UnitsInStock { get; set; }
 		public string QuantityPerUnit { get; set; }
+	}
+
+	public class TaggedRow
+	{
+		public List<string> Tags { get; set; }
+		public Dictionary<string, string> Notes { get; set; }
 	}
 
 	public class MappingTests
@@ -82,6 +89,12 @@ namespace NDO.Tests
 			CustomerRow copy = (CustomerRow)DataHelper.CloneObject(source);
 			Assert.NotSame(source, copy);
 			Assert.Equal("Berlin", copy.City);
+			TaggedRow tagged = new TaggedRow { Tags = new List<string> { "a", null }, Notes = new Dictionary<string, string> { { "k", "v" }, { "n", null } } };
+			TaggedRow twin = (TaggedRow)DataHelper.CloneObject(tagged);
+			Assert.Equal(tagged.Tags, Assert.IsType<List<string>>(twin.Tags));
+			Assert.NotSame(tagged.Tags, twin.Tags);
+			Assert.Equal(tagged.Notes, twin.Notes);
+			Assert.NotSame(tagged.Notes, twin.Notes);
 
 			ProductRow empty = (ProductRow)DataHelper.NewAndInitializeObject(typeof(ProductRow));
 			Assert.Equal("", empty.ProductName);

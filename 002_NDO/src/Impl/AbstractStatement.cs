@@ -128,6 +128,9 @@ namespace NDO.Impl
 			foreach (DictionaryEntry o in parameters)
 			{
 				sb.Append(":" + o.Key.ToString());
+				NDOParameter np = o.Value as NDOParameter;
+				if(np != null)
+					sb.Append(":" + np.DbType + ":" + np.Size + ":" + np.Direction);
 			}
 			return sb.ToString();
 		}
@@ -274,6 +277,8 @@ namespace NDO.Impl
 		{
 			ArgumentValidation.CheckForEmptyString(cmd.CommandText,"CommandText");
 
+			// GetReader leaves its parameters on the command, so they are dropped here.
+			cmd.Parameters.Clear();
 			cmd.Connection = conn;
 			cmd.CommandTimeout = Db.CommandTimeout;
 
@@ -483,8 +488,9 @@ namespace NDO.Impl
 		/// <summary>
 		/// With AutoClose, the reader is opened with CloseConnection, so the connection closes when
 		/// the reader is closed. The caller then owns the reader and must close it. Without
-		/// AutoClose, the connection stays open after the reader closes. Clearing the command
-		/// parameters afterwards does not affect a reader that is already open.
+		/// AutoClose, the connection stays open after the reader closes. The command parameters
+		/// stay attached while the reader is open, because output values arrive only when it
+		/// closes; the next run clears them.
 		/// </summary>
 		public IDataReader GetReader()
 		{
@@ -512,7 +518,8 @@ namespace NDO.Impl
 			}
 			finally
 			{
-				cmd.Parameters.Clear();
+				if(reader == null)
+					cmd.Parameters.Clear();
 				parameters.Clear();
 			}
 			return reader;
@@ -1098,46 +1105,46 @@ namespace NDO.Impl
 		}
 
 		/// <summary>
-		/// The reader is handed to DataHelper together with AutoClose, which decides whether
-		/// closing the reader also closes the connection.
+		/// DataHelper always closes the reader. AutoClose, through the behaviour GetReader opened it
+		/// with, decides whether closing the reader also closes the connection.
 		/// </summary>
 		public IList ForList(Type entityType)
 		{
 			IDataReader reader = GetReader();
-			return DataHelper.PopulateObjectSet(entityType,ref reader,Db.AutoClose);
+			return DataHelper.PopulateObjectSet(entityType,ref reader,true);
 		}
 
 		public IList ForList(Type entityType,string commandText)
 		{
 			this.CommandText = commandText;
 			IDataReader reader = GetReader();
-			return DataHelper.PopulateObjectSet(entityType,ref reader,Db.AutoClose);
+			return DataHelper.PopulateObjectSet(entityType,ref reader,true);
 		}
 
 		public IList ForList(Type entityType,NDOParameter[] parameters)
 		{
 			IDataReader reader = GetReaderByParams(parameters);
-			return DataHelper.PopulateObjectSet(entityType,ref reader,Db.AutoClose);
+			return DataHelper.PopulateObjectSet(entityType,ref reader,true);
 		}
 
 		public IList ForList(Type entityType,string commandText,NDOParameter[] parameters)
 		{
 			this.CommandText = commandText;
 			IDataReader reader = GetReaderByParams(parameters);
-			return DataHelper.PopulateObjectSet(entityType,ref reader,Db.AutoClose);
+			return DataHelper.PopulateObjectSet(entityType,ref reader,true);
 		}
 
 		public IList ForList(Type entityType,IDictionary parameters)
 		{
 			IDataReader reader = GetReaderByParams(parameters);
-			return DataHelper.PopulateObjectSet(entityType,ref reader,Db.AutoClose);
+			return DataHelper.PopulateObjectSet(entityType,ref reader,true);
 		}
 
 		public IList ForList(Type entityType,string commandText,IDictionary parameters)
 		{
 			this.CommandText = commandText;
 			IDataReader reader = GetReaderByParams(parameters);
-			return DataHelper.PopulateObjectSet(entityType,ref reader,Db.AutoClose);
+			return DataHelper.PopulateObjectSet(entityType,ref reader,true);
 		}
 
 		/// <summary>
@@ -1148,7 +1155,7 @@ namespace NDO.Impl
 		{
 			IDataReader reader = GetReader();
 			IList list = new ArrayList();
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 			return list;
 		}
 
@@ -1162,7 +1169,7 @@ namespace NDO.Impl
 		{
 			IDataReader reader = GetReaderByParams(parameters);
 			IList list = new ArrayList();
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 			return list;
 		}
 
@@ -1171,7 +1178,7 @@ namespace NDO.Impl
 			this.CommandText = commandText;
 			IDataReader reader = GetReaderByParams(parameters);
 			IList list = new ArrayList();
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 			return list;
 		}
 
@@ -1179,7 +1186,7 @@ namespace NDO.Impl
 		{
 			IDataReader reader = GetReaderByParams(parameters);
 			IList list = new ArrayList();
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 			return list;
 		}
 
@@ -1188,7 +1195,7 @@ namespace NDO.Impl
 			this.CommandText = commandText;
 			IDataReader reader = GetReaderByParams(parameters);
 			IList list = new ArrayList();
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 			return list;
 		}
 
@@ -1203,7 +1210,7 @@ namespace NDO.Impl
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
 
 			IDataReader reader = GetReader();
-			DataHelper.FillObjectSet(list,entityType,ref reader,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,true);
 		}
 
 		public void FillList(IList list,Type entityType,string commandText)
@@ -1218,7 +1225,7 @@ namespace NDO.Impl
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
 
 			IDataReader reader = GetReaderByParams(parameters);
-			DataHelper.FillObjectSet(list,entityType,ref reader,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,true);
 		}
 
 		public void FillList(IList list,Type entityType,string commandText,NDOParameter[] parameters)
@@ -1232,7 +1239,7 @@ namespace NDO.Impl
 			ArgumentValidation.CheckForNullReference(list,"list");
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
 			IDataReader reader = GetReaderByParams(parameters);
-			DataHelper.FillObjectSet(list,entityType,ref reader,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,true);
 		}
 
 		public void FillList(IList list,Type entityType,string commandText,IDictionary parameters)
@@ -1248,40 +1255,40 @@ namespace NDO.Impl
 		public void FillList(IList list,Type entityType,int startRecord,int length)
 		{
 			IDataReader reader = GetReader();
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 		}
 
 		public void FillList(IList list,Type entityType,string commandText,int startRecord,int length)
 		{
 			this.CommandText = commandText;
 			IDataReader reader = GetReader();
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 		}
 
 		public void FillList(IList list,Type entityType,NDOParameter[] parameters,int startRecord,int length)
 		{
 			IDataReader reader = GetReaderByParams(parameters);
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 		}
 
 		public void FillList(IList list,Type entityType,string commandText,NDOParameter[] parameters,int startRecord,int length)
 		{
 			this.CommandText = commandText;
 			IDataReader reader = GetReaderByParams(parameters);
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 		}
 
 		public void FillList(IList list,Type entityType,IDictionary parameters,int startRecord,int length)
 		{
 			IDataReader reader = GetReaderByParams(parameters);
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 		}
 
 		public void FillList(IList list,Type entityType,string commandText,IDictionary parameters,int startRecord,int length)
 		{
 			this.CommandText = commandText;
 			IDataReader reader = GetReaderByParams(parameters);
-			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 		}
 
 		/// <summary>
@@ -1291,20 +1298,20 @@ namespace NDO.Impl
 		public object ForEntity(Type entityType)
 		{
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
-			return DataHelper.PopulateObjectByManaged(GetReader(),entityType,true,Db.AutoClose);
+			return DataHelper.PopulateObjectByManaged(GetReader(),entityType,true,true);
 		}
 
 		public object ForEntity(Type entityType,string commandText)
 		{
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
 			this.CommandText = commandText;
-			return DataHelper.PopulateObjectByManaged(GetReader(),entityType,true,Db.AutoClose);
+			return DataHelper.PopulateObjectByManaged(GetReader(),entityType,true,true);
 		}
 
 		public object ForEntity(Type entityType,NDOParameter[] parameters)
 		{
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
-			return DataHelper.PopulateObjectByManaged(GetReaderByParams(parameters),entityType,true,Db.AutoClose);
+			return DataHelper.PopulateObjectByManaged(GetReaderByParams(parameters),entityType,true,true);
 		}
 
 		/// <summary>
@@ -1315,20 +1322,20 @@ namespace NDO.Impl
 		{
 			this.CommandText = commandText;
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
-			return DataHelper.PopulateObjectByManaged(GetReaderByParams(parameters),entityType,true,Db.AutoClose);
+			return DataHelper.PopulateObjectByManaged(GetReaderByParams(parameters),entityType,true,true);
 		}
 
 		public object ForEntity(Type entityType,IDictionary parameters)
 		{
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
-			return DataHelper.PopulateObjectByManaged(GetReaderByParams(parameters),entityType,true,Db.AutoClose);
+			return DataHelper.PopulateObjectByManaged(GetReaderByParams(parameters),entityType,true,true);
 		}
 
 		public object ForEntity(Type entityType,string commandText,IDictionary parameters)
 		{
 			this.CommandText = commandText;
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
-			return DataHelper.PopulateObjectByManaged(GetReaderByParams(parameters),entityType,true,Db.AutoClose);
+			return DataHelper.PopulateObjectByManaged(GetReaderByParams(parameters),entityType,true,true);
 		}
 
 		public void Dispose()

@@ -22,6 +22,12 @@ namespace NDO.Impl
 		{
 			get
 			{
+				// After GetReader the output values arrive only when the reader closes, so they
+				// are read again from the parameters still attached to the command.
+				if (cmd.Parameters.Count > 0)
+				{
+					PostExecuted();
+				}
 				return outParameters;
 			}
 		}
@@ -158,6 +164,7 @@ namespace NDO.Impl
 
 		void PrepareSPCommand(object[] ps)
 		{			
+			cmd.Parameters.Clear();
 			if (ps == null || ps.Length == 0)
 			{
 				PrepareCommand();
@@ -166,7 +173,7 @@ namespace NDO.Impl
 			
 			if (ps[0] is NDOParameter)
 			{
-				ConvertNDOParameters(ps as NDOParameter[]);
+				ConvertNDOParameters(Array.ConvertAll(ps, p => (NDOParameter) p));
 				PrepareCommand();
 			}
 			else
@@ -207,7 +214,7 @@ namespace NDO.Impl
 
 			if (ps[0] is NDOParameter)
 			{
-				ConvertNDOParameters(ps as NDOParameter[]);
+				ConvertNDOParameters(Array.ConvertAll(ps, p => (NDOParameter) p));
 				return PrepareAdapter();
 			}
 			
@@ -303,7 +310,7 @@ namespace NDO.Impl
 		/// <returns>参数值对象</returns>
 		public object GetOutValue(string paramterName)
 		{
-			if (outParameters.Count >= 1)
+			if (OutParams.Count >= 1)
 			{
 				if (Db.DBProvider.UseNamedPrefixInParameter)
 					paramterName = Db.DBProvider.FormatParameterNameForParameter(paramterName);
@@ -570,7 +577,11 @@ namespace NDO.Impl
 			}
 			finally
 			{
-				cmd.Parameters.Clear();
+				// On success the parameters stay on the command until the reader closes.
+				if (reader == null)
+				{
+					cmd.Parameters.Clear();
+				}
 			}
 			return reader;
 		}
@@ -953,7 +964,7 @@ namespace NDO.Impl
 		{
 			IDataReader reader = GetReader(ps);
 			IList list = new ArrayList();
-			NDO.DataHelper.FillObjectSet(list,entityType,ref reader, Db.AutoClose);
+			NDO.DataHelper.FillObjectSet(list,entityType,ref reader, true);
 			return list;
 		}
 
@@ -967,7 +978,7 @@ namespace NDO.Impl
 			CommandText = commandText;
 			IDataReader reader = GetReader(ps);
 			IList list = new ArrayList();
-			NDO.DataHelper.FillObjectSet(list,entityType,ref reader, Db.AutoClose);
+			NDO.DataHelper.FillObjectSet(list,entityType,ref reader, true);
 			return list;
 		}
 
@@ -980,7 +991,7 @@ namespace NDO.Impl
 		{
 			IDataReader reader = GetReader(ps);
 			IList list = new ArrayList();
-			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length, Db.AutoClose);
+			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length, true);
 			return list;
 		}
 
@@ -994,7 +1005,7 @@ namespace NDO.Impl
 			CommandText = commandText;
 			IDataReader reader = GetReader(ps);
 			IList list = new ArrayList();
-			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 			return list;
 		}
 
@@ -1006,7 +1017,7 @@ namespace NDO.Impl
 		public void FillList(IList list, Type entityType, params object[] ps)
 		{
 			IDataReader reader = GetReader(ps);
-			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,Db.AutoClose);
+			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,true);
 		}
 
 		/// <summary>
@@ -1018,7 +1029,7 @@ namespace NDO.Impl
 		{
 			CommandText = commandText;
 			IDataReader reader = GetReader(ps);
-			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,Db.AutoClose);
+			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,true);
 		}
 
 		/// <summary>
@@ -1028,7 +1039,7 @@ namespace NDO.Impl
 		public void FillList(IList list, Type entityType, int startRecord, int length, params object[] ps)
 		{
 			IDataReader reader = GetReader(ps);
-			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length, Db.AutoClose);
+			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length, true);
 		}
 
 		/// <summary>
@@ -1042,7 +1053,7 @@ namespace NDO.Impl
 		{
 			CommandText = commandText;
 			IDataReader reader = GetReader(ps);
-			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,Db.AutoClose);
+			NDO.DataHelper.FillObjectSet(list,entityType,ref reader,startRecord,length,true);
 		}
 
 		/// <summary>
@@ -1055,7 +1066,7 @@ namespace NDO.Impl
 		{
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
 			IDataReader reader = GetReader(ps);
-			return NDO.DataHelper.PopulateObjectByManaged(reader,entityType,true,Db.AutoClose);
+			return NDO.DataHelper.PopulateObjectByManaged(reader,entityType,true,true);
 		}
 
 		/// <summary>
@@ -1069,7 +1080,7 @@ namespace NDO.Impl
 			ArgumentValidation.CheckForNullReference(entityType,"entityType");
 			CommandText = commandText;
 			IDataReader reader = GetReader(ps);
-			return NDO.DataHelper.PopulateObjectByManaged(reader,entityType,true,Db.AutoClose);
+			return NDO.DataHelper.PopulateObjectByManaged(reader,entityType,true,true);
 		}
 	}
 
