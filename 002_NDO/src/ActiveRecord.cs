@@ -620,6 +620,19 @@ namespace NDO
 		}
 		
 		/// <summary>
+		/// A record for one row: a copy of this record with its own values and query, so it keeps
+		/// this record's table, schema and manager.
+		/// </summary>
+		private ActiveRecord NewRowRecord()
+		{
+			ActiveRecord ar=(ActiveRecord)this.MemberwiseClone();
+			ar.settings=null;
+			ar.dirtyColumnSettings=new Hashtable();
+			ar.Init(tableName, Db);
+			return ar;
+		}
+
+		/// <summary>
 		/// The reader is read to the end but is not closed here, so the caller owns it.
 		/// </summary>
 		public IList PopulateList(IDataReader dr)
@@ -629,12 +642,7 @@ namespace NDO
 			{
 				while (dr.Read())
 				{
-					// Each row is a copy of this record with its own values and query, so it keeps this
-					// record's table, schema and manager.
-					ActiveRecord ar=(ActiveRecord)this.MemberwiseClone();
-					ar.settings=null;
-					ar.dirtyColumnSettings=new Hashtable();
-					ar.Init(tableName, Db);
+					ActiveRecord ar=NewRowRecord();
 					ar.Load(dr);
 					rList.Add(ar);
 				}
@@ -658,10 +666,7 @@ namespace NDO
 			{
 				foreach (DataRow dr in tb.Rows)
 				{
-					ActiveRecord ar=(ActiveRecord)this.MemberwiseClone();
-					ar.settings=null;
-					ar.dirtyColumnSettings=new Hashtable();
-					ar.Init(tableName, Db);
+					ActiveRecord ar=NewRowRecord();
 					ar.Load(dr);
 					rList.Add(ar);
 				}

@@ -1253,16 +1253,10 @@ namespace NDO{
 
                 stmt.CommandText = sql.ToString();
             }
-            else if (!Condition.Equals(conditon, null) && !IsNullOrEmpty(conditon.GenerateSqlString()))
-            {
-                sql.Append(Environment.NewLine)
-                   .Append("WHERE")
-                   .Append(Cons.NewLineTab)
-                   .Append(conditon);
-                stmt.CommandText = sql.ToString();
-            }
             else
             {
+                // A Condition given to Where is added here, as the other statements add it.
+                ParseWhere(ref sql, Environment.NewLine + "WHERE");
                 stmt.CommandText = sql.ToString();
             }
 
