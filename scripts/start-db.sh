@@ -65,7 +65,7 @@ GRANT ALL PRIVILEGES ON northwind.* TO 'ndo'@'127.0.0.1';
 GRANT ALL PRIVILEGES ON northwind.* TO 'ndo'@'localhost';
 FLUSH PRIVILEGES;
 SQL
-mariadb --no-defaults -uroot --socket="$SOCK" northwind < "$ROOT/001_NDOTest/northwind.sql"
+mariadb --no-defaults -uroot --socket="$SOCK" northwind < "$ROOT/NDOTest/northwind.sql"
 
 if ! wait_db; then echo "MariaDB not reachable on 127.0.0.1:$PORT:"; tail -n 30 "$LOG"; exit 1; fi
 
