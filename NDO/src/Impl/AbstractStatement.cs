@@ -314,7 +314,7 @@ namespace NDO.Impl
 				object[] parameterValues = new object[parmArray.Length];
 				// CopyTo enumerates Values in the same order CreateParamterSet used for keys,
 				// which keeps values aligned with parameters.
-				parameters.Values.CopyTo((Array) parameterValues,0);
+				parameters.Values.CopyTo(parameterValues,0);
 
 				AssignParameterValues(parmArray,parameterValues);
 				AttachParameters(parmArray);
@@ -454,16 +454,14 @@ namespace NDO.Impl
 		public bool NonQueryBool(NDOParameter[] parameters)
 		{
 			ConvertNDOParameters(parameters);
-			int result = Update();
-			return result>0;
+			return Update() > 0;
 		}
 
 		public bool NonQueryBool(string commandText,NDOParameter[] parameters)
 		{
 			this.CommandText = commandText;
 			ConvertNDOParameters(parameters);
-			int result = Update();
-			return result>0;
+			return Update() > 0;
 		}
 
 		public int Update(NDOParameter[] parameters)
@@ -510,11 +508,11 @@ namespace NDO.Impl
 
 				PostExecuted();
 			}
-			catch (Exception bize)
+			catch (Exception ex)
 			{
 				if(Db.AutoClose)
 					Db.Close();
-				throw bize;
+				throw ex;
 			}
 			finally
 			{
@@ -561,8 +559,7 @@ namespace NDO.Impl
 			DataSet ds = null;
 			try
 			{
-				IDbDataAdapter adapter = null;
-				adapter = PrepareAdapter();
+				IDbDataAdapter adapter = PrepareAdapter();
 				if (adapter == null)
 				{
 					return null;
@@ -576,11 +573,11 @@ namespace NDO.Impl
 
 				PostExecuted();
 			}
-			catch (Exception bize)
+			catch (Exception ex)
 			{
 				if(Db.AutoClose)
 					Db.Close();
-				throw bize;
+				throw ex;
 			}
 			finally
 			{
@@ -617,11 +614,11 @@ namespace NDO.Impl
 					Db.Close();
 				PostExecuted();
 			}
-			catch (Exception bize)
+			catch (Exception ex)
 			{
 				if(Db.AutoClose)
 					Db.Close();
-				throw bize;
+				throw ex;
 			}
 			finally
 			{
@@ -713,11 +710,11 @@ namespace NDO.Impl
 
 				PostExecuted();
 			}
-			catch (Exception bize)
+			catch (Exception ex)
 			{
 				if(Db.AutoClose)
 					Db.Close();
-				throw bize;
+				throw ex;
 			}
 			finally
 			{
@@ -870,11 +867,11 @@ namespace NDO.Impl
 					Db.Close();
 				PostExecuted();
 			}
-			catch(Exception bize)
+			catch(Exception ex)
 			{
 				if(Db.AutoClose)
 					Db.Close();
-				throw bize;
+				throw ex;
 			}
 			finally
 			{
@@ -941,11 +938,11 @@ namespace NDO.Impl
 
 				PostExecuted();
 			}
-			catch (System.Exception bize)
+			catch (System.Exception ex)
 			{
 				if(Db.AutoClose)
 					Db.Close();
-				throw bize;
+				throw ex;
 			}
 			finally
 			{
@@ -1012,11 +1009,11 @@ namespace NDO.Impl
 
 				PostExecuted();
 			}
-			catch (System.Exception bize)
+			catch (System.Exception ex)
 			{
 				if(Db.AutoClose)
 					Db.Close();
-				throw bize;
+				throw ex;
 			}
 			finally
 			{

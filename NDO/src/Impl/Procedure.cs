@@ -91,8 +91,7 @@ namespace NDO.Impl
 		void AddParametersFromCache()
 		{
 			string cacheKey = GetSPCacheKey();
-			IDataParameter[] ps = null;
-			ps = paramCache[cacheKey] as IDataParameter[];
+			IDataParameter[] ps = paramCache[cacheKey] as IDataParameter[];
 
 			if (ps == null || ps.Length<1)
 			{
@@ -499,17 +498,17 @@ namespace NDO.Impl
 		/// <returns>影响的行数</returns>
 		public int Update(params object[] ps)
 		{
-			int val = -1;
+			int rows = -1;
 			try	
 			{
 				PrepareSPCommand(ps);
 				
 				if (cmd == null)
 				{
-					return val;
+					return rows;
 				}		
 	
-				val = cmd.ExecuteNonQuery();
+				rows = cmd.ExecuteNonQuery();
 
 				if (Db.AutoClose)
 				{
@@ -529,7 +528,7 @@ namespace NDO.Impl
 			{
 				cmd.Parameters.Clear();
 			}
-			return val;
+			return rows;
 		}
 
 		/// <summary>
@@ -716,7 +715,7 @@ namespace NDO.Impl
 		/// <returns>填充的DataTable实现</returns>
 		public DataTable GetDataTable(params object[] ps)
 		{
-			DataTable ds = null;
+			DataTable dt = null;
 			IDbDataAdapter adpater = null;
 			try
 			{							
@@ -728,8 +727,8 @@ namespace NDO.Impl
 				}
 				
 				//填充DataTable
-				ds	= new DataTable();
-				(adpater as DbDataAdapter).Fill(ds);
+				dt	= new DataTable();
+				(adpater as DbDataAdapter).Fill(dt);
 
 				if (Db.AutoClose)
 				{
@@ -750,7 +749,7 @@ namespace NDO.Impl
 				adpater = null;
 				cmd.Parameters.Clear();
 			}
-			return ds;
+			return dt;
 		}
 
 		/// <summary>
@@ -759,10 +758,10 @@ namespace NDO.Impl
 		/// <returns>填充的DataView实现</returns>
 		public DataView GetDataView(params object[] ps)
 		{
-			DataTable ds = GetDataTable(ps);
-			if (ds != null)
+			DataTable dt = GetDataTable(ps);
+			if (dt != null)
 			{
-				return ds.DefaultView;
+				return dt.DefaultView;
 			}
 			return null;
 		}
@@ -773,10 +772,10 @@ namespace NDO.Impl
 		/// <returns></returns>
 		public DataRow GetDataRow(params object[] ps)
 		{
-			DataTable ds = GetDataTable(ps);			
-			if (ds != null && ds.Rows.Count >=1 )
+			DataTable dt = GetDataTable(ps);			
+			if (dt != null && dt.Rows.Count >=1 )
 			{
-				return ds.Rows[0];
+				return dt.Rows[0];
 			}
 			return null;
 		}
