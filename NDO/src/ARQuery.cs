@@ -80,7 +80,7 @@ namespace NDO
 		//对象简单查询语句：select ...from ..where ..(TableName) ..and (PrimarykeyName=@PrimarykeyName)
 		private string SelectSimpleBuild()
 		{
-			StringBuilder  cbStr=new StringBuilder();
+			StringBuilder  whereSql=new StringBuilder();
 			StringBuilder sbuilder =  new StringBuilder("SELECT ");
 			sbuilder.Append(Cons.NewLineTab).Append(Table.strColumns).Append(Environment.NewLine).Append("FROM").Append(Cons.NewLineTab).Append(Quote(Table.Name));
                 if ( AR.IsDirty )
@@ -90,7 +90,7 @@ namespace NDO
                     // AR.ID) and ignores every other dirty column.
                     if ( AR.dirtyColumnSettings.Contains( AR.Table.key.Columns[0].Name ) )
                     {
-                        cbStr.Append(Cons.NewLineTab).Append(Quote(AR.Table.key.Columns[0].Name)).Append("=").Append(provider.NamedPrefix).Append(AR.Table.key.Columns[0].Name);
+                        whereSql.Append(Cons.NewLineTab).Append(Quote(AR.Table.key.Columns[0].Name)).Append("=").Append(provider.NamedPrefix).Append(AR.Table.key.Columns[0].Name);
                         parameters.Add( AR.Table.key.Columns[0].Name , AR.ID);
                     }
                     else
@@ -100,14 +100,14 @@ namespace NDO
 							value = AR.GetValue( de.Key.ToString() );
 							// Each dirty column becomes "col = @col AND"; the trailing " AND" (4
 							// characters) is stripped after the loop.
-							cbStr.Append(Cons.NewLineTab).Append(Quote(de.Key.ToString())).Append("=").Append(provider.NamedPrefix).Append(de.Key.ToString()).Append(" AND");
+							whereSql.Append(Cons.NewLineTab).Append(Quote(de.Key.ToString())).Append("=").Append(provider.NamedPrefix).Append(de.Key.ToString()).Append(" AND");
 							parameters.Add( de.Key.ToString() , value);
 						}
 						// With no dirty columns besides the key this would cut into the FROM text,
 						// but IsDirty is expected to imply at least one entry.
-						cbStr.Remove(cbStr.Length-4,4);
+						whereSql.Remove(whereSql.Length-4,4);
                     }
-                    sbuilder.Append(Environment.NewLine).Append("WHERE").Append(cbStr.ToString());
+                    sbuilder.Append(Environment.NewLine).Append("WHERE").Append(whereSql.ToString());
                 }
                 
 			if(orderBy != null )
@@ -185,7 +185,6 @@ namespace NDO
 		{
 			
 			StringBuilder strBuilder = new StringBuilder("UPDATE ").Append(Quote(this.tableName)).Append(" SET ");			
-			object objVal=null;
 			for(int i=0 ;i<Table.Columns.Count;i++)
 			{
 				TableSchema.ColumnSchema col = Table.Columns[i];
@@ -201,8 +200,7 @@ namespace NDO
 					continue;
 				}
 
-				objVal=AR.dirtyColumnSettings[ col.Name ];
-				parameters[col.Name] = objVal;
+				parameters[col.Name] = AR.dirtyColumnSettings[ col.Name ];
 					strBuilder.Append( Cons.NewLineTab ).Append( Quote(col.Name) ).Append(" = ").Append(provider.NamedPrefix).Append(col.Name).Append(",");
 			}
 			// Drops the trailing comma; if no column was written this removes the space after SET
@@ -247,8 +245,8 @@ namespace NDO
 		public override string GenerateInsertSql()
 		{
 			StringBuilder strBuilder = new StringBuilder("INSERT INTO ").Append(Quote(tableName)).Append(" (");
-			StringBuilder strBuilder1 = new StringBuilder();
-			StringBuilder strBuilder2 = new StringBuilder();
+			StringBuilder columnList = new StringBuilder();
+			StringBuilder valueList = new StringBuilder();
 
 			for(int i=0 ;i<Table.Columns.Count;i++)
 			{
@@ -271,15 +269,15 @@ namespace NDO
 				}
 				parameters[col.Name] = AR.dirtyColumnSettings[ col.Name ];
 
-				strBuilder1.Append( Cons.NewLineTab ).Append( Quote(col.Name) ).Append(",");
-				strBuilder2.Append( Cons.NewLineTab ).Append( provider.NamedPrefix ).Append( col.Name ).Append(",");
+				columnList.Append( Cons.NewLineTab ).Append( Quote(col.Name) ).Append(",");
+				valueList.Append( Cons.NewLineTab ).Append( provider.NamedPrefix ).Append( col.Name ).Append(",");
 			}
 			
 			// Both lists are trimmed of their trailing comma; the column and value lists stay in
 			// the same order because they are filled in one loop.
-			strBuilder1.Remove( strBuilder1.Length-1 ,1 );
-			strBuilder2.Remove( strBuilder2.Length-1 ,1 );
-			commandText= strBuilder.Append(strBuilder1.ToString()).Append(Environment.NewLine).Append(") VALUES (").Append(strBuilder2.ToString()).Append(Environment.NewLine).Append(")").ToString();
+			columnList.Remove( columnList.Length-1 ,1 );
+			valueList.Remove( valueList.Length-1 ,1 );
+			commandText= strBuilder.Append(columnList.ToString()).Append(Environment.NewLine).Append(") VALUES (").Append(valueList.ToString()).Append(Environment.NewLine).Append(")").ToString();
 
 			return commandText;
 			

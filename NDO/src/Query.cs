@@ -993,9 +993,6 @@ namespace NDO{
             } 
   
             StringBuilder sql = new StringBuilder("SELECT ");
-			StringBuilder groupColumnSql = new StringBuilder();
-
-			string whereOperator = "WHERE ";
 
             //基于操作查询 
 			if(funcs.Count > 0)
@@ -1032,7 +1029,7 @@ namespace NDO{
 				}				
 			}
 			sql.Append(Cons.NewLine);
-			ParseWhere(ref sql , whereOperator);
+			ParseWhere(ref sql , "WHERE ");
 			if(groupBy != null){ 
 				sql.Append(Environment.NewLine + groupBy.SqlString );	 
 			}
