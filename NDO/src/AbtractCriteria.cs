@@ -224,17 +224,17 @@ namespace NDO
 			//把它分成表名和列名
 			if (columnName == null || columnName.Trim() == "") throw new ArgumentNullException("columnName","列不允许为空！");
 
-			string[] sts = columnName.Split('.');
-			if (sts.Length > 2) throw new FormatException("列的格式错误，列名中最多允许一个'.'");
+			string[] cols = columnName.Split('.');
+			if (cols.Length > 2) throw new FormatException("列的格式错误，列名中最多允许一个'.'");
 
-			if (sts.Length == 2)
+			if (cols.Length == 2)
 			{
-				tableName = sts[0];
-				this.columnName = sts[1];
+				tableName = cols[0];
+				this.columnName = cols[1];
 			}
 			else
 			{
-				this.columnName = sts[0];
+				this.columnName = cols[0];
 			}
 
 			this.paramValue = paramValue;
@@ -332,22 +332,22 @@ namespace NDO
 			{
 				string result = "(" + PrepareColumn() + "  BETWEEN ";
 
-				object sp = PrepareValue(paramValue);
-				object sp2 = PrepareValue(anotherParamValue);
+				object value = PrepareValue(paramValue);
+				object anotherValue = PrepareValue(anotherParamValue);
 
-				if (Query.IsParamQuery || sp is string || sp2 is string)
+				if (Query.IsParamQuery || value is string || anotherValue is string)
 				{
 					if(!query.IsSingleTableQuery)
 					{
 						result += Query.Provider.NamedPrefix + tableName + "_" + columnName + " AND " + Query.Provider.NamedPrefix + tableName+"_Another_"+columnName;
-						query.Params[tableName+"_"+columnName] = sp;
-						query.Params[tableName+"_Another_"+columnName] = sp2;
+						query.Params[tableName+"_"+columnName] = value;
+						query.Params[tableName+"_Another_"+columnName] = anotherValue;
 					}
 					else
 					{
 						result += Query.Provider.NamedPrefix + columnName + " AND " + Query.Provider.NamedPrefix + "_Another_" + columnName;
-						query.Params[columnName] = sp;
-						query.Params["_Another_"+columnName] = sp2;
+						query.Params[columnName] = value;
+						query.Params["_Another_"+columnName] = anotherValue;
 					}
 				}
 				else

@@ -809,7 +809,7 @@ namespace NDO {
         // 两个 Condition 之间的运算
         // Add e.q. col+1 or Table.col+1
         // Minus e.q. col-1 or Table.col-60
-        // Multiply e.q. col*iooks
+        // Multiply e.q. col*2 or Table.col*2
 
         private void ParseCondition(ref StringBuilder sb, ref Condition con, ConditionOp op) {
             switch (op) {

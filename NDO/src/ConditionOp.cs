@@ -8,10 +8,6 @@ namespace NDO
 		None,
 		Add,Minus,Multiply,Divide,Mode,
 		Not,
-		/// <summary>
-		/// Members are compared by their numeric order, so inserting a member in the middle shifts
-		/// every value after it.
-		/// </summary>
 		Equals,NotEquals,GreaterThan,GreaterOrEquals,LessThan,LessOrEquals,And,Or,Like,Between,In,NotLike,NotBetween,NotIn
 	}
 }

@@ -38,17 +38,17 @@ namespace NDO
 		{
 			if (column == null || column.Trim() == "") throw new ArgumentNullException("column","列不允许为空！");
 
-			string[] sts = column.Split('.');
-			if (sts.Length > 2) throw new FormatException("列的格式错误，列名中最多允许一个'.'");
+			string[] cols = column.Split('.');
+			if (cols.Length > 2) throw new FormatException("列的格式错误，列名中最多允许一个'.'");
 
-			if (sts.Length == 2)
+			if (cols.Length == 2)
 			{
-				tableName = sts[0];
-				columnName = sts[1];
+				tableName = cols[0];
+				columnName = cols[1];
 			}
 			else
 			{
-				columnName = sts[0];
+				columnName = cols[0];
 			}
 		}
 
@@ -87,17 +87,17 @@ namespace NDO
 				//先把它分成表名和列名
 				if (value == null || value.Trim() == "") throw new ArgumentNullException("column","列不允许为空！");
 
-				string[] sts = value.Split('.');
-				if (sts.Length > 2) throw new FormatException("列的格式错误，列名中最多允许一个'.'");
+				string[] cols = value.Split('.');
+				if (cols.Length > 2) throw new FormatException("列的格式错误，列名中最多允许一个'.'");
 
-				if (sts.Length == 2)
+				if (cols.Length == 2)
 				{
-					tableName = sts[0];
-					columnName = sts[1];
+					tableName = cols[0];
+					columnName = cols[1];
 				}
 				else
 				{
-					columnName = sts[0];
+					columnName = cols[0];
 				}
 			}
 		}
@@ -140,18 +140,18 @@ namespace NDO
 			}
 			else
 			{
-				foreach(Join __join in query.Joins)
+				foreach(Join join in query.Joins)
 				{
-					if(__join.Table == this.tableName || __join.alias == this.tableName)
+					if(join.Table == this.tableName || join.alias == this.tableName)
 					{
 						try
 						{
-							table = query.provider.GetTableSchema(__join.Table);
+							table = query.provider.GetTableSchema(join.Table);
 							break;
 						}
 						catch
 						{
-							throw new Exception("join 关联的表名"+__join.Table+"不正确"); 
+							throw new Exception("join 关联的表名"+join.Table+"不正确"); 
 						}
 					}
 				}
