@@ -354,7 +354,7 @@ namespace NDO
 
 			// For columns missing from the schema, GetDefaultValue runs before the null check, so
 			// any failure there happens before anything is stored.
-			object defaultValue=GetDefaultValue(columnName);
+			GetDefaultValue(columnName);
 
 			// A null value is ignored. Setting a column to null leaves its previous value in place
 			// and does not mark anything dirty.
@@ -416,7 +416,7 @@ namespace NDO
 		
 		private void SetPrimaryKey(object oValue)
 		{
-			object defaultValue=GetDefaultValue(table.key.Columns[0]);
+			GetDefaultValue(table.key.Columns[0]);
 
 			if (oValue != null)
 			{
@@ -781,7 +781,7 @@ namespace NDO
         {
             // The type check runs outside the try, so a non-ActiveRecord type raises
             // ActiveRecordException instead of being logged and turned into null.
-            EnsureInitialized(targetType);
+            EnsureActiveRecordType(targetType);
             
             try
             {
@@ -805,7 +805,7 @@ namespace NDO
         ///  <exception cref="ActiveRecordException" caption="activerecord initial error">无法初化始实体对象</exception>
         public static object FindById_(Type targetType, object id)
         {
-            EnsureInitialized(targetType);
+            EnsureActiveRecordType(targetType);
 
             try
             {
@@ -826,7 +826,7 @@ namespace NDO
 		/// </summary>
 		/// <param name="type"></param>
 
-        private static void EnsureInitialized(Type type)
+        private static void EnsureActiveRecordType(Type type)
         {
             // This accepts ActiveRecord itself and any subclass of it.
             if (!typeof(ActiveRecord).IsAssignableFrom(type))
@@ -888,7 +888,7 @@ namespace NDO
         /// <returns></returns>
         public static int DeleteById(Type targetType, object id)
         {
-            EnsureInitialized(targetType);
+            EnsureActiveRecordType(targetType);
 
             try
             {
@@ -910,7 +910,7 @@ namespace NDO
         /// <returns></returns>
         public static int DeleteById_(Type targetType, object id)
         {
-            EnsureInitialized(targetType);
+            EnsureActiveRecordType(targetType);
 
             try
             {

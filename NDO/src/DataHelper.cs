@@ -209,7 +209,7 @@ namespace NDO
             // The second argument lets a non-public parameterless constructor be used.
             object aObj = Activator.CreateInstance(objType,true);
 
-            bool flag; 
+            bool hasRow; 
 		
             // When isManageRead is true, this method reads the row itself, and an empty reader
             // returns null. When it is false, the caller must already have positioned the reader,
@@ -218,18 +218,18 @@ namespace NDO
             {
                 if( isManageRead )
                 {
-                    flag = false;
+                    hasRow = false;
                     if( reader.Read() )
                     {
-                        flag = true;
+                        hasRow = true;
                     }
                 }
                 else
                 {
-                    flag = true;
+                    hasRow = true;
                 }
 
-                if( flag )
+                if( hasRow )
                 {
                     LoadObjectHelper( reader, aObj );
                 }
@@ -689,13 +689,13 @@ namespace NDO
                         IEnumerable enu = (IEnumerable) p.GetValue(ObjectToClone, null);
                         if ( enu == null )
                             continue;
-                        Type tpExtra = p.PropertyType.GetInterface("IList", true);
+                        Type tpList = p.PropertyType.GetInterface("IList", true);
                         Type tpDictionary = p.PropertyType.GetInterface("IDictionary", true);
 
-                        // result keeps the write index in step with the enumeration. The target
+                        // index keeps the write index in step with the enumeration. The target
                         // list must already hold at least as many items as the source.
-                        int result = 0;
-                        if ( tpExtra != null )
+                        int index = 0;
+                        if ( tpList != null )
                         {
                             // 获取IList的引用
                             IList TargetList = (IList) p.GetValue(objNew, null);
@@ -712,51 +712,49 @@ namespace NDO
                             // 循环目标集合，取出值对象
                             foreach( object obj in enu )
                             {
-                                Type o = obj == null ? null : obj.GetType();
+                                Type itemType = obj == null ? null : obj.GetType();
                                 
-                                tp = o == null ? null : o.GetInterface("ICloneable", true);
+                                tp = itemType == null ? null : itemType.GetInterface("ICloneable", true);
                                 if ( tp != null ) 
                                 {
                                     // 判断是也实现了ICloneable接口，如果实现了，直接克隆返回
                                     // 调用ICloneable成员克隆返回
                                     ICloneable clone = (ICloneable) obj;
-                                    TargetList[result] = clone.Clone();
+                                    TargetList[index] = clone.Clone();
                                 }
 
-                                result += 1;
+                                index += 1;
                             }
                         }
                         else if ( tpDictionary != null )
                         {
                             // 获取IDoctionary的引用
-                            IDictionary TargetList = (IDictionary) p.GetValue(objNew, null);
+                            IDictionary targetDictionary = (IDictionary) p.GetValue(objNew, null);
                             // A dictionary that was not cloned above is still the source's own one,
                             // so the clone gets a new dictionary of the same type with its entries.
-                            if ( TargetList == enu )
+                            if ( targetDictionary == enu )
                             {
-                                TargetList = (IDictionary) Activator.CreateInstance( enu.GetType() );
+                                targetDictionary = (IDictionary) Activator.CreateInstance( enu.GetType() );
                                 foreach( DictionaryEntry de in (IDictionary) enu )
-                                    TargetList.Add( de.Key, de.Value );
-                                p.SetValue( objNew, TargetList, null );
+                                    targetDictionary.Add( de.Key, de.Value );
+                                p.SetValue( objNew, targetDictionary, null );
                             }
                             // 循环目标集合，取出值对象
-                            result = 0;
+                            index = 0;
                             // Dictionary entries whose values are ICloneable are replaced by key,
                             // and the other entries are left as set above.
                             foreach( DictionaryEntry de in (IDictionary) enu )
                             {
-                                DictionaryEntry sde = de;
-                                
-                                tp = sde.Value == null ? null : sde.Value.GetType().GetInterface("ICloneable", true);
+                                tp = de.Value == null ? null : de.Value.GetType().GetInterface("ICloneable", true);
                                 if ( tp != null ) 
                                 {
                                     // 判断是也实现了ICloneable接口，如果实现了，直接克隆返回
                                     // 调用ICloneable成员克隆返回
-                                    ICloneable clone = (ICloneable) sde.Value;
-                                    TargetList[sde.Key] = clone.Clone();
+                                    ICloneable clone = (ICloneable) de.Value;
+                                    targetDictionary[de.Key] = clone.Clone();
                                 }
 
-                                result += 1; 
+                                index += 1; 
                             }
                         }
                         else

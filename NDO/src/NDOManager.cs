@@ -43,8 +43,7 @@ namespace NDO
 		public IStatement CreateStatement(string commandText)
 		{
 			// The statement is built on this manager instance, not on a separate connection.
-			IStatement stmt = new Statement(this, commandText);
-			return stmt;
+			return new Statement(this, commandText);
 		}
 
 		///<summary>
@@ -64,8 +63,7 @@ namespace NDO
 		///<returns>IStatement接口实现</returns>
 		public IStatement CreateStatement()
 		{
-			Statement stmt = new Statement(this);
-			return stmt;
+			return new Statement(this);
 		}
 
 		///<summary>
@@ -76,8 +74,7 @@ namespace NDO
 		public IProcedure CreateProcedure(string commandText)
 		{
 			// Procedures are built on this manager in the same way as statements.
-			Procedure proce = new Procedure(this,commandText);
-			return proce;
+			return new Procedure(this,commandText);
 		}
 
 		///<summary>
@@ -86,8 +83,7 @@ namespace NDO
 		///<returns>IProcedure接口实现</returns>
 		public IProcedure CreateProcedure()
 		{
-			Procedure proce = new Procedure(this);
-			return proce;
+			return new Procedure(this);
 		}
 
 		///<summary>
