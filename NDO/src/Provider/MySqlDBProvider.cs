@@ -35,11 +35,11 @@ namespace NDO.Provider
 		}
 		public override string NamedPrefix
 		{
-			// MySQL identifiers are quoted with backticks, as in `Order`.
 			get {return "@";}
 		}
 		public override char OpenQuote
 		{
+			// MySQL identifiers are quoted with backticks, as in `Order`.
 			get{return '`';}
 		}
 

@@ -196,8 +196,8 @@ namespace NDO.Provider
 			// Size is set by reflection because the parameter type is known only at run time; a
 			// type without a public settable Size property throws here.
 			IDataParameter param = base.CreateParameter(paramName,dbType,direction);
-			MethodInfo mif = param.GetType().GetProperty("Size").GetSetMethod();
-			mif.Invoke(param,new object[]{size});
+			MethodInfo sizeSetter = param.GetType().GetProperty("Size").GetSetMethod();
+			sizeSetter.Invoke(param,new object[]{size});
 			return param;
 		}
 		

@@ -203,8 +203,8 @@ namespace NDO.Provider
             SqlParameter param = CreateParameter(paramName) as SqlParameter;
 
             param.Direction = direction;
-            // A size of -2 means Size is left at its default.
-            if (size != -2)
+            // DefaultSizeValue means Size is left at its default.
+            if (size != NDOParameter.DefaultSizeValue)
             {
                 param.Size = size;
             }
@@ -216,7 +216,7 @@ namespace NDO.Provider
         public override IDataParameter CreateParameter(NDOParameter np)
         {
             SqlParameter param = base.CreateParameter(np) as SqlParameter;
-            if (np.Size != -2)
+            if (np.Size != NDOParameter.DefaultSizeValue)
             {
                 param.Size = np.Size;
             }
@@ -610,10 +610,7 @@ namespace NDO.Provider
                 if (tbl != null)
                 {
                     TableSchema.ColumnSchema col = tbl.Columns[(string)dr["COLUMN_NAME"]];
-                    // IsInterned returns the interned instance of an equal string, or null. The
-                    // case labels are literals and therefore interned, so the listed types still
-                    // match. Any other value falls through untouched.
-                    switch (string.IsInterned((string)dr["CONSTRAINT_TYPE"]))
+                    switch ((string)dr["CONSTRAINT_TYPE"])
                     {
                         case "UNIQUE":
                             col.IsUnique = true;
@@ -641,15 +638,15 @@ namespace NDO.Provider
             }
             foreach (DataRow dr in dtbl.Rows)
             {
-                TableSchema tbl = database.Tables[(string)dr["FK_TABLE_NAME"]];
-                TableSchema tbl2 = database.Tables[(string)dr["PK_TABLE_NAME"]];
+                TableSchema fkTable = database.Tables[(string)dr["FK_TABLE_NAME"]];
+                TableSchema pkTable = database.Tables[(string)dr["PK_TABLE_NAME"]];
                 // Both the referencing table and the referenced table must be among the loaded
                 // tables.
-                if (tbl != null && tbl2 != null)
+                if (fkTable != null && pkTable != null)
                 {
-                    TableSchema.ColumnSchema col = tbl.Columns[(string)dr["FK_COLUMN_NAME"]];
+                    TableSchema.ColumnSchema col = fkTable.Columns[(string)dr["FK_COLUMN_NAME"]];
                     col.IsFK = true;
-                    col.RelatedTable = tbl2;
+                    col.RelatedTable = pkTable;
                 }
             }
         }
@@ -710,19 +707,19 @@ namespace NDO.Provider
                     ps.Parameters.Add(pm);
                     if (pm.Direction == ParameterDirection.Input)
                     {
-                        (ps.InputParameters as ProcedureSchema.ParameterSchemaCollection).Add(pm);
+                        ps.InputParameters.Add(pm);
                     }
                     else if (pm.Direction == ParameterDirection.InputOutput)
                     {
-                        (ps.InputOutputParameters as ProcedureSchema.ParameterSchemaCollection).Add(pm);
+                        ps.InputOutputParameters.Add(pm);
                     }
                     else if (pm.Direction == ParameterDirection.Output)
                     {
-                        (ps.OutputParameters as ProcedureSchema.ParameterSchemaCollection).Add(pm);
+                        ps.OutputParameters.Add(pm);
                     }
                     else if (pm.Direction == ParameterDirection.ReturnValue)
                     {
-                        (ps.ReturnValueParameters as ProcedureSchema.ParameterSchemaCollection).Add(pm);
+                        ps.ReturnValueParameters.Add(pm);
                     }
                 }
             }
